@@ -62,8 +62,8 @@ public class Enemy : MonoBehaviour
       
     }
     /// <summary>
-    /// The beam toggles the death timer on enter and again on exit, so enter and exit must pair up;
-    /// a mask change while inside the beam can leave them unpaired.
+    /// The beam of the enemy's mask starts the death timer on enter; leaving the beam stops it
+    /// whatever the mask.
     /// </summary>
     private void OnTriggerEnter(Collider other)
     {
@@ -86,13 +86,7 @@ public class Enemy : MonoBehaviour
     {
         if (other.tag == "rayon")
         {
-            if (_player.CurrentMask == _maskType)
-            {
-
-                ToggleTimerDeath();
-
-            }
-
+            _isTimerEnable = false;
         }
     }
 
