@@ -104,7 +104,7 @@ namespace UnityEngine
 
             foreach (var (target, method) in events.Where(e => e.target && e.target.activeInHierarchy))
             {
-                target.components.OfType<MonoBehaviour>().ToList().ForEach(b => b.Send(method));
+                target.SendMessage(method);
             }
 
             while (ToDestroy.Count > 0)
@@ -129,8 +129,8 @@ namespace UnityEngine
 
         static void Trigger(string message, (CapsuleCollider a, CapsuleCollider b) pair)
         {
-            pair.a.gameObject.components.OfType<MonoBehaviour>().ToList().ForEach(m => m.Send(message, pair.b));
-            pair.b.gameObject.components.OfType<MonoBehaviour>().ToList().ForEach(m => m.Send(message, pair.a));
+            pair.a.gameObject.SendMessage(message, pair.b);
+            pair.b.gameObject.SendMessage(message, pair.a);
         }
 
         /// <summary>Destroys an object with its children, calling OnDestroy where Awake ran.</summary>

@@ -106,6 +106,10 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
+
+        /// <summary>Calls the method of that name on each of its MonoBehaviours that has one.</summary>
+        internal void SendMessage(string method, object argument = null) =>
+            components.OfType<MonoBehaviour>().ToList().ForEach(b => b.Send(method, argument));
     }
 
     public class Component : Object
@@ -136,10 +140,10 @@ namespace UnityEngine
             Send("Awake");
         }
 
-        internal void Send(string method, params object[] args)
+        internal void Send(string method, object argument = null)
         {
             var found = GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            found?.Invoke(this, BindingFlags.DoNotWrapExceptions, null, found.GetParameters().Length == 0 ? null : args, null);
+            found?.Invoke(this, BindingFlags.DoNotWrapExceptions, null, found.GetParameters().Length == 0 ? null : new[] { argument }, null);
         }
     }
 
