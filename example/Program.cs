@@ -33,10 +33,11 @@ while (!Engine.QuitCalled && (line = Console.ReadLine()) != null)
         }
         var player = Engine.All<Player>().FirstOrDefault();
         var manager = Engine.All<LifeNScoreManager>().FirstOrDefault();
+        var enemies = Engine.All<Enemy>();
         Console.WriteLine($"[status] scene {Engine.Scene}, time scale {Time.timeScale}, score {manager?.Score.ToString() ?? "-"}, "
             + $"life {manager?.Life.ToString() ?? "-"}, mask {player?.CurrentMask.ToString() ?? "-"}, "
-            + $"enemies {Engine.All<Enemy>().Count + Engine.All<EnemyTutorial>().Count} "
-            + $"[{string.Join(" ", Engine.All<Enemy>().Select(e => $"{e.MaskType}{e.transform.position}"))}], allies {Engine.All<Ally>().Count}");
+            + $"enemies {enemies.Count + Engine.All<EnemyTutorial>().Count} "
+            + $"[{string.Join(" ", enemies.Select(e => $"{e.MaskType}{e.transform.position}"))}], allies {Engine.All<Ally>().Count}");
     }
     else
     {
