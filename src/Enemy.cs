@@ -62,17 +62,14 @@ public class Enemy : MonoBehaviour
       
     }
     /// <summary>
-    /// The beam of the enemy's mask starts the death timer on enter; leaving the beam stops it
-    /// whatever the mask.
+    /// The beam starts the death timer on enter and stops it on exit; the timer only counts while
+    /// the player wears the enemy's mask.
     /// </summary>
     private void OnTriggerEnter(Collider other)
     {
         if (other.tag == "rayon")
         {
-            if (_player.CurrentMask == _maskType)
-            {
-                ToggleTimerDeath();
-            }
+            ToggleTimerDeath();
         }
 
         if (other.tag == "Ally")
@@ -152,7 +149,7 @@ public class Enemy : MonoBehaviour
 
     private void TimerDeathUpdate()
     {
-        if (_isTimerEnable)
+        if (_isTimerEnable && _player.CurrentMask == _maskType)
         {
             _timerDeath += Time.deltaTime;
             // Reaching the threshold fires once: the timer is cleared, movement stops and the

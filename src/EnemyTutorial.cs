@@ -49,7 +49,7 @@ public class EnemyTutorial : MonoBehaviour
     #region METHODS
     private void TimerDeathUpdate()
     {
-        if (_isTimerEnable)
+        if (_isTimerEnable && _player.CurrentMask == _maskType)
         {
             _timerDeath += Time.deltaTime;
             if (_timerDeath >= _timeUntilDeath)
@@ -66,10 +66,7 @@ public class EnemyTutorial : MonoBehaviour
     {
         if (other.CompareTag("rayon"))
         {
-            if (_player.CurrentMask == _maskType)
-            {
-                _isTimerEnable = true; 
-            }
+            _isTimerEnable = true; 
         }
     }
 

@@ -9,16 +9,16 @@ public class LooseMenu : MonoBehaviour
         
     }
     /// <summary>
-    /// The click sound is started just before the scene change.
+    /// Before a scene change the click sound plays on the audio manager, which outlives the scene.
     /// </summary>
     public void MainMenuButton()
     {
-        _buttonClickSound.Play();
+        AudioManager.Instance.PlaySound(_buttonClickSound.clip);
         SceneManager.LoadScene("MainMenu");
     }
     public void ReplayButton()
     {
-        _buttonClickSound.Play();
+        AudioManager.Instance.PlaySound(_buttonClickSound.clip);
         SceneManager.LoadScene("GameScene");
     }
     public void QuitButton()

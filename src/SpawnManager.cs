@@ -72,14 +72,14 @@ public class SpawnManager : MonoBehaviour
         // first frame.
         tempEnemy.MaskType = _masks[Random.Range(0, _masks.Length)];
         tempEnemy.Player = _player;
-        _enemy.GoToPlayer();
+        tempEnemy.GoToPlayer();
     }
     private void SpawnEnemy2()
     {
         Enemy tempEnemy = Instantiate(_enemy, _spawner2[Random.Range(0, _spawner2.Length)].position, Quaternion.identity, _enemyContainer);
         tempEnemy.MaskType = _masks[Random.Range(0, _masks.Length)];
         tempEnemy.Player = _player;
-        _enemy.GoToPlayer();
+        tempEnemy.GoToPlayer();
     }
     private void SpawnRate()
     {

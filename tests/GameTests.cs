@@ -100,11 +100,12 @@ public class GameTests
     {
         Load("MainMenu");
         Find<MainMenuMethods>().HowToPlayButton();
-        foreach (var (x, y) in new[] { (500f, 700f), (700f, 500f), (300f, 500f) })
+        foreach (var (x, y) in new[] { (700f, 500f), (300f, 500f), (500f, 700f) })
         {
             Aim(x, y);
-            Wait(2.1f);
+            Wait(0.1f);
             Click(1);
+            Wait(2.1f);
         }
         Assert.Equal("GameScene", Engine.Scene);
     }
@@ -173,7 +174,7 @@ public class GameTests
         Assert.Empty(Engine.All<Enemy>());
         Wait(0.1f);
         var enemies = Engine.All<Enemy>();
-        Assert.Equal(new[] { -9f, 9f }, enemies.Select(e => e.transform.position.x).OrderBy(x => x));
+        Assert.Equal(new[] { -8.96, 8.96 }, enemies.Select(e => System.Math.Round(e.transform.position.x, 2)).OrderBy(x => x));
         Assert.All(enemies, e => Assert.True(e.Player == Find<Player>() && e.MaskType != EMask.NONE));
     }
 
@@ -190,7 +191,10 @@ public class GameTests
     public void HeldBeamOfTheEnemysMaskKillsItForTenPoints()
     {
         var enemy = LeftEnemyWithItsMaskOn();
+        Click(1);
         Aim(0, 500);
+        Wait(0.5f);
+        Click(0);
         Wait(1.2f);
         Assert.True(enemy == null && LifeNScoreManager.Instance.Score == 10);
         Assert.True(Logged("[text] Score: 10") && Logged("[anim] Score: Update") && Logged("[anim] Enemy(Clone): IsDead"));
@@ -237,6 +241,8 @@ public class GameTests
     [Fact]
     public void EnemiesAtThePlayerCostLivesUntilTheLooseMenu()
     {
+        Scenes.Bootstrap();
+        Wait(0.02f);
         Load("GameScene");
         Wait(7);
         Assert.Equal(1, LifeNScoreManager.Instance.Life);
@@ -251,7 +257,7 @@ public class GameTests
         Find<LooseMenu>().MainMenuButton();
         Wait(0.04f);
         Assert.True(Engine.QuitCalled && Engine.Scene == "MainMenu");
-        Assert.Equal(3, Engine.Log.Count(l => l == "[sound] ClickSound: Click"));
+        Assert.True(Engine.Log.Count(l => l == "[sound] Sound0: Click") == 2 && Logged("[sound] ClickSound: Click"));
     }
 
     [Fact]
