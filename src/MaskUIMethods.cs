@@ -36,10 +36,10 @@ public class MaskUIMethods : MonoBehaviour
     /// </summary>
     public void UpdateMasksToLeft()
     {
-        RuntimeAnimatorController fisrtMaskController = _leftMask.runtimeAnimatorController; 
+        RuntimeAnimatorController firstMaskController = _leftMask.runtimeAnimatorController; 
         _leftMask.runtimeAnimatorController = _currentMask.runtimeAnimatorController;
         _currentMask.runtimeAnimatorController = _rightMask.runtimeAnimatorController;
-        _rightMask.runtimeAnimatorController = fisrtMaskController;
+        _rightMask.runtimeAnimatorController = firstMaskController;
         // Clearing this re-enables mask input on the player, so the animation event must always
         // call one of these methods.
         _player.IsChanging = false;
@@ -49,10 +49,10 @@ public class MaskUIMethods : MonoBehaviour
     {
         // Rotates the opposite way: the left icon moves to the centre, the centre icon moves
         // right, and the right icon wraps to the left.
-        RuntimeAnimatorController _fisrtMaskController = _leftMask.runtimeAnimatorController;
+        RuntimeAnimatorController firstMaskController = _leftMask.runtimeAnimatorController;
         _leftMask.runtimeAnimatorController = _rightMask.runtimeAnimatorController;
         _rightMask.runtimeAnimatorController = _currentMask.runtimeAnimatorController;
-        _currentMask.runtimeAnimatorController = _fisrtMaskController;
+        _currentMask.runtimeAnimatorController = firstMaskController;
         _player.IsChanging = false;
     }
 }
