@@ -52,7 +52,7 @@ public class Enemy : MonoBehaviour
     {
 
         GoToPlayer();
-        DestroyeOnPlayer();
+        DestroyOnPlayer();
         TimerDeathUpdate();
         FlipSprite();
     }
@@ -128,7 +128,7 @@ public class Enemy : MonoBehaviour
     /// <summary>
     /// Within 1 unit of the origin the enemy counts as reaching the player and costs one life.
     /// </summary>
-    private void DestroyeOnPlayer()
+    private void DestroyOnPlayer()
     {
         if(Vector3.Distance(this.transform.position, Vector3.zero) <= 1){
 
