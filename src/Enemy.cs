@@ -202,7 +202,7 @@ public class Enemy : MonoBehaviour
     public void AnimationDeath()
     {
         _player.PlayEnemyDeathSound();
-        Instantiate(_allyPrefab, new Vector3(transform.position.x, transform.position.y, transform.position.z), Quaternion.identity, SpawnManager.Instance.EnemyContainer);
+        Instantiate(_allyPrefab, transform.position, Quaternion.identity, SpawnManager.Instance.EnemyContainer);
         Destroy(gameObject);
     }
 
